@@ -5,9 +5,9 @@ public class RandomTarget : MonoBehaviour
     public float childCount = 4;
     void Start()
     {
-        // The int overload of Random.Range excludes the upper bound, so r is 0, 1 or 2 and child 3
-        // is never picked. Exactly one child stays active.
-        int r = Random.Range(0, 3);
+        // The int overload of Random.Range excludes the upper bound, so r is any of the childCount
+        // children. Exactly one child stays active.
+        int r = Random.Range(0, (int)childCount);
         for (int i = 0; i < childCount;i++){
             if (i != r)
             {
