@@ -16,7 +16,7 @@ public static class Game
     const float AxeOffset = 0.6f; // GameController.axeOffset: the blade sits this far above the axe's root
     static GameObject axe, hitParticles, winParticles, axeIcon;
     static readonly Sprite unlocked = new Sprite { name = "unlocked" }, locked = new Sprite { name = "locked" };
-    static string shownScene;
+    static Camera shownCamera;
 
     public static void Main()
     {
@@ -30,7 +30,7 @@ public static class Game
     public static void Load()
     {
         Host.Reset();
-        shownScene = null;
+        shownCamera = null;
         for (int i = 0; i < 10; i++)
         {
             Resources.Add("Score/" + i, new Sprite { name = "" + i });
@@ -130,11 +130,11 @@ public static class Game
             if (canvas.transform.Find("InGame").Find("Image").gameObject.activeSelf) text += " | streak badge";
             if (canvas.losePanel.activeSelf)
                 text += " | lost: " + string.Join(" ", canvas.losePanel.transform.GetComponentsInChildren<Transform>().Skip(1).Select(t => t.name));
-            if (scene != shownScene)
+            if (Camera.main != shownCamera)
                 text += " | targets: " + string.Join(", ", new[] { "Target", "Boss", "Danger", "Wood" }
                     .SelectMany(GameObject.FindGameObjectsWithTag).Select(g => g.tag + " " + ScreenOf(g)));
+            shownCamera = Camera.main;
         }
-        shownScene = scene;
         return text;
     }
 

@@ -318,7 +318,10 @@ public class RoundTests : GameTest
         ClearLevel();
         Assert.Contains("score 00060", Do("wait 0.7"));
         Assert.False(GameObject.Find("WinParticles").GetComponent<AudioSource>().enabled);
+        var log = new System.IO.StringWriter();
+        System.Console.SetError(log);
         Assert.StartsWith("2关 | score 00160", Do("wait 1.5"));
+        Assert.Contains("Interstitial shown", log.ToString());
         Assert.Equal(1, PlayerPrefs.GetInt("1"));
     }
 
@@ -390,7 +393,7 @@ public class RoundTests : GameTest
     {
         Open("3");
         Throw(Tagged("Target")[0]);
-        Assert.StartsWith("3关 | score 00000 | best 10 | axes 5", Do("click ButtonCanvas/InGame/Restart"));
+        Assert.StartsWith("3关 | score 00000 | best 10 | axes 5 | targets:", Do("click ButtonCanvas/InGame/Restart"));
     }
 
     [Fact]
