@@ -121,13 +121,14 @@ public static class Game
         else
         {
             var canvas = GameObject.Find("ButtonCanvas").GetComponent<ButtonCanvas>();
-            string Digits(GameObject parent, bool shown) => string.Concat(Enumerable.Range(0, parent.transform.childCount)
-                .Select(i => parent.transform.GetChild(i)).Where(t => !shown || t.gameObject.activeSelf)
+            string Digits(GameObject parent) => string.Concat(Enumerable.Range(0, parent.transform.childCount)
+                .Select(i => parent.transform.GetChild(i)).Where(t => t.gameObject.activeSelf)
                 .Select(t => t.GetComponent<Image>().sprite?.name ?? "?"));
-            text = canvas.levelNumber.text + "| score " + Digits(canvas.ScoreBoard, false) + " | best " + Digits(canvas.bestScoreText, true).PadLeft(1, '-')
+            text = canvas.levelNumber.text + "| score " + Digits(canvas.ScoreBoard) + " | best " + Digits(canvas.bestScoreText).PadLeft(1, '-')
                 + " | axes " + canvas.axes;
             if (canvas.bossSlider.gameObject.activeSelf) text += " | boss " + canvas.bossSlider.value;
-            if (canvas.transform.Find("InGame").Find("Image").gameObject.activeSelf) text += " | streak badge";
+            var badge = canvas.transform.Find("InGame").Find("Image").GetComponent<Image>();
+            if (badge.gameObject.activeSelf && badge.color.a > 0f) text += " | streak badge";
             if (canvas.losePanel.activeSelf)
                 text += " | lost: " + string.Join(" ", canvas.losePanel.transform.GetComponentsInChildren<Transform>().Skip(1).Select(t => t.name));
             if (Camera.main != shownCamera)

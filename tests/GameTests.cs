@@ -40,7 +40,7 @@ public abstract class GameTest
     protected static GameObject[] Tagged(string tag) => GameObject.FindGameObjectsWithTag(tag);
     protected static ButtonCanvas Canvas => GameObject.Find("ButtonCanvas").GetComponent<ButtonCanvas>();
     protected static AxeController[] Axes => Tagged("Player").Select(p => p.GetComponent<AxeController>()).Where(a => a != null).ToArray();
-    protected static GameObject Find(string path) => GameObject.Find("ButtonCanvas").transform.Find(path.Split('/')[0]).Find(path.Split('/')[1]).gameObject;
+    protected static GameObject InGame(string name) => Canvas.transform.Find("InGame").Find(name).gameObject;
 
     protected static string ThrowAllAtWall()
     {
@@ -210,7 +210,7 @@ public class LevelTests : GameTest
         var body = piece.transform.parent;
         Assert.Equal("Untagged", piece.tag);
         Assert.Contains("score 00030", Throw(targets[1], 0.4f));
-        Assert.NotNull(GameObject.Find("Contin"));
+        Assert.Equal("2", GameObject.Find("Contin").transform.Find("Time").GetComponent<Image>().sprite.name);
         float y = piece.transform.position.y;
         Do("wait 2");
         Assert.Equal(CameraShakeState.Inactive, camera.GetComponent<CameraShaker>().State);
@@ -283,7 +283,7 @@ public class LevelTests : GameTest
     {
         Open("5");
         for (int hit = 0; hit < 4; hit++) Throw(Tagged("Boss")[0], 0.4f);
-        var badge = Find("InGame/Image").GetComponent<Image>();
+        var badge = InGame("Image").GetComponent<Image>();
         Assert.True(badge.gameObject.activeSelf);
         Assert.Equal(4, PlayerPrefs.GetInt("ConTinAtk"));
         Do("wait 2");
@@ -385,7 +385,7 @@ public class RoundTests : GameTest
         ASCSDKInterface.Instance.videoResult = CallBackStatus.FAILURE;
         Do("tap 400 50");
         Assert.Contains("axes 4", Do("click ButtonCanvas/InGame/PlayVideo"));
-        Assert.Equal(Canvas.disabledColor, Find("InGame/PlayVideo").GetComponent<Image>().color);
+        Assert.Equal(Canvas.disabledColor, InGame("PlayVideo").GetComponent<Image>().color);
     }
 
     [Fact]

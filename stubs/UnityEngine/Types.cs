@@ -133,9 +133,14 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool isPlaying;
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+
+        public void Play()
+        {
+        }
+
+        public void Stop()
+        {
+        }
     }
 
     /// <summary>
