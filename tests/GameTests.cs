@@ -34,7 +34,7 @@ public abstract class GameTest
     {
         var (x, y) = Game.ScreenOf(at);
         Game.Do($"tap {x} {y}");
-        return Game.Do($"wait {wait}");
+        return Game.Do(System.FormattableString.Invariant($"wait {wait}"));
     }
 
     protected static GameObject[] Tagged(string tag) => GameObject.FindGameObjectsWithTag(tag);
