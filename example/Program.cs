@@ -39,17 +39,17 @@ public static class Game
         var contin = Make("Contin");
         contin.AddComponent<Des>();
         foreach (var name in new[] { "Time", "Time2", "ConTin" }) Make(name, contin.transform).AddComponent<Image>();
-        Resources.Add("Contin", Prefab(contin));
+        Resources.Add("Contin", Host.Prefab(contin));
         hitParticles = Make("HitParticles");
         hitParticles.AddComponent<DestroySelf>().lifeline = 1f;
-        Prefab(hitParticles);
+        Host.Prefab(hitParticles);
         winParticles = Make("WinParticles");
         winParticles.AddComponent<AudioSource>();
-        Prefab(winParticles);
+        Host.Prefab(winParticles);
         axeIcon = Make("AxeIcon");
         axeIcon.AddComponent<Image>();
-        Prefab(axeIcon);
-        axe = Prefab(Axe());
+        Host.Prefab(axeIcon);
+        axe = Host.Prefab(Axe());
         Host.AddScene("MainMenu", MainMenuScene);
         Host.AddScene("LevelSelection", LevelSelectionScene);
         for (int n = 1; n <= 50; n++) Host.AddScene("" + n, LevelScene);
@@ -145,12 +145,6 @@ public static class Game
         g.transform.parent = parent;
         g.transform.localPosition = new Vector3(x, y, z);
         return g;
-    }
-
-    static GameObject Prefab(GameObject root)
-    {
-        Host.Prefab(root);
-        return root;
     }
 
     static GameObject ButtonObject(string name, Transform parent, Action onClick)

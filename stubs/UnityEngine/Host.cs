@@ -36,10 +36,11 @@ namespace UnityEngine
         public static void AddScene(string name, System.Action build) => scenes.Add((name, build));
 
         /// <summary>Takes a hierarchy out of the scene, so that it serves only as an original to copy.</summary>
-        public static void Prefab(GameObject root)
+        public static GameObject Prefab(GameObject root)
         {
             objects.Remove(root);
             foreach (var child in root.transform.children) Prefab(child.gameObject);
+            return root;
         }
 
         internal static IEnumerable<GameObject> Live() => objects.Where(g => !g.destroyed && g.activeInHierarchy);
@@ -54,16 +55,19 @@ namespace UnityEngine
             foreach (var b in behaviours)
                 if (Alive(b)) Send(b, "Update");
             foreach (var c in coroutines.ToArray())
-                if (Time.time + 1e-4f >= c.at && coroutines.Remove(c) && !c.owner.destroyed && !c.owner.gameObject.destroyed)
+                if (Due(c.at) && coroutines.Remove(c) && !c.owner.destroyed && !c.owner.gameObject.destroyed)
                     Step(c.owner, c.routine);
             Physics();
             Input.Clear();
-            foreach (var d in destroys.Where(d => Time.time + 1e-4f >= d.at).ToList())
+            foreach (var d in destroys.Where(d => Due(d.at)).ToList())
             {
                 destroys.Remove(d);
                 Kill(d.obj);
             }
         }
+
+        /// <summary>Whether game time has reached at, allowing for float rounding of the summed steps.</summary>
+        static bool Due(float at) => Time.time + 1e-4f >= at;
 
         static bool Alive(Behaviour b) => !b.destroyed && !b.gameObject.destroyed && b.enabled && b.gameObject.activeInHierarchy;
 
