@@ -220,8 +220,9 @@ public static class Game
         var lose = Make("LosePanel", canvasObject.transform);
         Make("WatchAdCircle", lose.transform).AddComponent<Image>();
         ButtonObject("Retry", lose.transform, canvas.FailRestart).SetActive(false);
-        var adBar = ButtonObject("AdBar", lose.transform, canvas.OnshowVedio);
-        Make("WatchAdBtn", adBar.transform).AddComponent<Image>();
+        var adBar = Make("AdBar", lose.transform);
+        adBar.AddComponent<Image>();
+        ButtonObject("WatchAdBtn", adBar.transform, canvas.OnshowVedio);
         var board = Make("ScoreBoard", canvasObject.transform);
         foreach (var name in new[] { "Score", "Score1", "Score2", "Score3", "Score4" }) Make(name, board.transform).AddComponent<Image>();
         var best = Make("BestScore", canvasObject.transform);

@@ -106,7 +106,7 @@ public class AxeController : MonoBehaviour
     {
 
 
-        if (other.gameObject.tag == "Target" || other.gameObject.tag == "Danger")
+        if ((other.gameObject.tag == "Target" || other.gameObject.tag == "Danger") && hit == false)
         {
 
             hit = true;
@@ -139,7 +139,7 @@ public class AxeController : MonoBehaviour
                     if (PlayerPrefs.GetInt("ConTinAtk") >= 10)
                     {
                         gScore.transform.Find("Time").gameObject.GetComponent<Image>().sprite = Resources.Load<Sprite>("ConTin/" + ((int)(PlayerPrefs.GetInt("ConTinAtk") % 10)).ToString());
-                        gScore.transform.Find("Time2").gameObject.GetComponent<Image>().sprite = Resources.Load<Sprite>("ConTin/" + 1.ToString());
+                        gScore.transform.Find("Time2").gameObject.GetComponent<Image>().sprite = Resources.Load<Sprite>("ConTin/" + (PlayerPrefs.GetInt("ConTinAtk") / 10 % 10).ToString());
                     }
                     else
                     {
@@ -233,7 +233,7 @@ public class AxeController : MonoBehaviour
             EZCameraShake.CameraShaker.Instance.ShakeOnce(3f, 7f, 0f, 0.8f);
 
         }
-        else if (other.gameObject.tag == "Boss")
+        else if (other.gameObject.tag == "Boss" && hit == false)
         {
             PlayerPrefs.SetInt("ConTinAtk", PlayerPrefs.GetInt("ConTinAtk") + 1);
 
@@ -244,7 +244,7 @@ public class AxeController : MonoBehaviour
                 if (PlayerPrefs.GetInt("ConTinAtk") >= 10)
                 {
                     gScore.transform.Find("Time").gameObject.GetComponent<Image>().sprite = Resources.Load<Sprite>("ConTin/" + ((int)(PlayerPrefs.GetInt("ConTinAtk") % 10)).ToString());
-                    gScore.transform.Find("Time2").gameObject.GetComponent<Image>().sprite = Resources.Load<Sprite>("ConTin/" + 1.ToString());
+                    gScore.transform.Find("Time2").gameObject.GetComponent<Image>().sprite = Resources.Load<Sprite>("ConTin/" + (PlayerPrefs.GetInt("ConTinAtk") / 10 % 10).ToString());
                 }
                 else
                 {

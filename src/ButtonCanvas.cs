@@ -116,6 +116,7 @@ public class ButtonCanvas : MonoBehaviour
                 // PlayVideo icon greys, or the lose panel's watch-ad circle hides.
                 if (addAxes)
                 {
+                    addAxes = false;
                     transform.Find("InGame").Find("PlayVideo").GetComponent<Image>().color = disabledColor;
 
                 }
@@ -214,7 +215,7 @@ public class ButtonCanvas : MonoBehaviour
             }
             else
             {
-                videoAdBar.GetComponentInChildren<Button>().interactable = false;
+                videoAdBar.GetComponentInChildren<Button>(true).interactable = false;
                 videoAdBar.transform.parent.Find("Retry").gameObject.SetActive(true);
                 videoAdBar.transform.Find("WatchAdBtn").gameObject.SetActive(false);
 
@@ -538,7 +539,7 @@ public class ButtonCanvas : MonoBehaviour
         lose = false;
         losePanel.SetActive(false);
         videoAdBar.GetComponent<Image>().fillAmount = 1;
-        videoAdBar.GetComponentInChildren<Button>().enabled = true;
+        videoAdBar.GetComponentInChildren<Button>(true).enabled = true;
     }
 
     public void Return()

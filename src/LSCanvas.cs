@@ -47,7 +47,7 @@ public class LSCanvas : MonoBehaviour
             {
                 allLevels[i].GetComponent<Button>().interactable = true;
                 allLevels[i].GetComponent<Image>().sprite = unlocked;
-                allLevels[i].GetComponentInChildren<Image>().enabled = true;
+                allLevels[i].transform.GetChild(0).GetComponent<Image>().enabled = true;
 
             }
             else if(PlayerPrefs.GetInt("" + i) == 0){

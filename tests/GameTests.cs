@@ -341,8 +341,11 @@ public class RoundTests : GameTest
         Throw(Tagged("Target")[0]);
         Assert.Contains("best 10 | axes 0 | lost: WatchAdCircle AdBar WatchAdBtn", ThrowAllAtWall());
         Assert.Contains("lost: WatchAdCircle Retry AdBar", Do("wait 5.2"));
-        Assert.False(Canvas.videoAdBar.GetComponent<Button>().interactable);
+        Assert.False(Canvas.videoAdBar.transform.Find("WatchAdBtn").GetComponent<Button>().interactable);
         Assert.StartsWith("1关 | score 00000 | best 10 | axes 5", Do("click ButtonCanvas/LosePanel/Retry"));
+        ThrowAllAtWall();
+        Do("wait 5.2");
+        Assert.StartsWith("LevelSelection", Do("key Escape"));
     }
 
     [Fact]
@@ -357,16 +360,17 @@ public class RoundTests : GameTest
 
         Open("1");
         Throw(Tagged("Danger")[0]);
-        Assert.Contains("axes 4", Do("click ButtonCanvas/LosePanel/AdBar"));
+        Assert.Contains("axes 4", Do("click ButtonCanvas/LosePanel/AdBar/WatchAdBtn"));
         Assert.False(Canvas.Boom);
 
         Open("1");
         ThrowAllAtWall();
         ASCSDKInterface.Instance.videoResult = CallBackStatus.FAILURE;
-        Assert.Contains("lost: AdBar WatchAdBtn", Do("click ButtonCanvas/LosePanel/AdBar"));
+        Assert.Contains("lost: AdBar WatchAdBtn", Do("click ButtonCanvas/LosePanel/AdBar/WatchAdBtn"));
 
         Open("1");
         ThrowAllAtWall();
+        Do("wait 5.2");
         Canvas.PostRewardAd();
         Assert.Contains("axes 3", Do("wait 0"));
         Open("5");
@@ -386,6 +390,9 @@ public class RoundTests : GameTest
         Do("tap 400 50");
         Assert.Contains("axes 4", Do("click ButtonCanvas/InGame/PlayVideo"));
         Assert.Equal(Canvas.disabledColor, InGame("PlayVideo").GetComponent<Image>().color);
+        ASCSDKInterface.Instance.videoResult = CallBackStatus.SUCCEED;
+        ThrowAllAtWall();
+        Assert.EndsWith("axes 3", Do("click ButtonCanvas/LosePanel/AdBar/WatchAdBtn"));
     }
 
     [Fact]

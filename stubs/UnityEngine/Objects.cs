@@ -109,7 +109,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => transform.GetComponent<T>();
-        public T GetComponentInChildren<T>() => transform.GetComponentInChildren<T>();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => transform.GetComponentInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => transform.GetComponentInParent<T>();
         public T[] GetComponentsInParent<T>() => transform.GetComponentsInParent<T>();
 
@@ -127,15 +127,15 @@ namespace UnityEngine
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 
         public T GetComponent<T>() => gameObject.components.OfType<T>().FirstOrDefault();
-        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T GetComponentInParent<T>() => GetComponentsInParent<T>().FirstOrDefault();
 
-        /// <summary>Self first, then the active children, depth first.</summary>
-        public T[] GetComponentsInChildren<T>()
+        /// <summary>Self first, then the active children (all with includeInactive), depth first.</summary>
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var found = gameObject.components.OfType<T>().ToList();
             foreach (var child in transform.children)
-                if (child.gameObject.activeSelf) found.AddRange(child.GetComponentsInChildren<T>());
+                if (includeInactive || child.gameObject.activeSelf) found.AddRange(child.GetComponentsInChildren<T>(includeInactive));
             return found.ToArray();
         }
 
