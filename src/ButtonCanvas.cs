@@ -31,8 +31,8 @@ public class ButtonCanvas : MonoBehaviour
     public Slider bossSlider;
     public Text levelNumber;
     public GameObject winParticles;
-    private int[] ascore = new int[5];
-    private int[] Bestscore = new int[5];
+    private int[] scoreDigits = new int[5];
+    private int[] bestScoreDigits = new int[5];
     float color_a = 1.0f;
 
     private bool atk= false;
@@ -75,13 +75,13 @@ public class ButtonCanvas : MonoBehaviour
 
                         // A revive restores half the starting axes, rounded up: axeNum 7 gives 4,
                         // axeNum 6 gives 3.
-                        int axeI = axeNum / 2;
+                        int reviveAxes = axeNum / 2;
                         if (axeNum % 2 != 0)
                         {
-                            axeI++;
+                            reviveAxes++;
 
                         }
-                        for (int i = 0; i < axeI; i++)
+                        for (int i = 0; i < reviveAxes; i++)
                         {
                             axesParent.transform.GetChild(i).GetComponent<Image>().color = Color.white;
                             axes++;
@@ -93,13 +93,13 @@ public class ButtonCanvas : MonoBehaviour
                         // cleared either way.
                         if (axes == 0)
                         {
-                            int axeI = axeNum / 2;
+                            int reviveAxes = axeNum / 2;
                             if (axeNum % 2 != 0)
                             {
-                                axeI++;
+                                reviveAxes++;
 
                             }
-                            for (int i = 0; i < axeI; i++)
+                            for (int i = 0; i < reviveAxes; i++)
                             {
                                 axesParent.transform.GetChild(i).GetComponent<Image>().color = Color.white;
                                 axes++;
@@ -151,7 +151,7 @@ public class ButtonCanvas : MonoBehaviour
         }
         if (ShowGood)
         {
-            transform.Find("InGame").transform.Find("Image").gameObject.GetComponent<Image>().color = new Vector4(1, 1, 1, color_a -= Time.deltaTime/2); ;
+            transform.Find("InGame").transform.Find("Image").gameObject.GetComponent<Image>().color = new Vector4(1, 1, 1, color_a -= Time.deltaTime/2);
         }
         // Atk is a one-shot flag that is consumed here. Each new Atk restarts a 2-second window.
         // If no Atk arrives before the window ends, the ConTinAtk streak drops to 0.
@@ -228,41 +228,41 @@ public class ButtonCanvas : MonoBehaviour
         // The score is split into five decimal digits, lowest first: 4230 gives [0,3,2,4,0].
         // Score4 shows the units and Score the ten-thousands. Digits above five are dropped, so
         // 123456 shows as 23456.
-        ascore[0] = PlayerPrefs.GetInt("Score") % 10;
-        ascore[1] = PlayerPrefs.GetInt("Score") / 10 % 10;
-        ascore[2] = PlayerPrefs.GetInt("Score") / 100 % 10;
-        ascore[3] = PlayerPrefs.GetInt("Score") / 1000 % 10;
-        ascore[4] = PlayerPrefs.GetInt("Score") / 10000 % 10;
+        scoreDigits[0] = PlayerPrefs.GetInt("Score") % 10;
+        scoreDigits[1] = PlayerPrefs.GetInt("Score") / 10 % 10;
+        scoreDigits[2] = PlayerPrefs.GetInt("Score") / 100 % 10;
+        scoreDigits[3] = PlayerPrefs.GetInt("Score") / 1000 % 10;
+        scoreDigits[4] = PlayerPrefs.GetInt("Score") / 10000 % 10;
         ScoreBoard.transform.Find("Score4").GetComponent<Image>().sprite =
-        Resources.Load<Sprite>("Score/" + ascore[0].ToString());
+        Resources.Load<Sprite>("Score/" + scoreDigits[0].ToString());
         ScoreBoard.transform.Find("Score3").GetComponent<Image>().sprite =
-        Resources.Load<Sprite>("Score/" + ascore[1].ToString());
+        Resources.Load<Sprite>("Score/" + scoreDigits[1].ToString());
         ScoreBoard.transform.Find("Score2").GetComponent<Image>().sprite =
-        Resources.Load<Sprite>("Score/" + ascore[2].ToString());
+        Resources.Load<Sprite>("Score/" + scoreDigits[2].ToString());
         ScoreBoard.transform.Find("Score1").GetComponent<Image>().sprite =
-        Resources.Load<Sprite>("Score/" + ascore[3].ToString());
+        Resources.Load<Sprite>("Score/" + scoreDigits[3].ToString());
         ScoreBoard.transform.Find("Score").GetComponent<Image>().sprite =
-        Resources.Load<Sprite>("Score/" + ascore[4].ToString());
+        Resources.Load<Sprite>("Score/" + scoreDigits[4].ToString());
 
         
-        // The best score is shown without leading zeros. bi is the highest nonzero digit, and
-        // child 0 shows it. Children 1..bi show the lower digits in order: 4230 gives bi=3 and
-        // children "4","2","3","0". A best score of 0 hides every child.
-        Bestscore[0] = PlayerPrefs.GetInt("BestScore") % 10;
-        Bestscore[1] = PlayerPrefs.GetInt("BestScore") / 10 % 10;
-        Bestscore[2] = PlayerPrefs.GetInt("BestScore") / 100 % 10;
-        Bestscore[3] = PlayerPrefs.GetInt("BestScore") / 1000 % 10;
-        Bestscore[4] = PlayerPrefs.GetInt("BestScore") / 10000 % 10;
-        int bi=0;
-        for(int j = Bestscore.Length-1; j >= 0; j--)
+        // The best score is shown without leading zeros. topDigit is the highest nonzero digit,
+        // and child 0 shows it. Children 1..topDigit show the lower digits in order: 4230 gives
+        // topDigit=3 and children "4","2","3","0". A best score of 0 hides every child.
+        bestScoreDigits[0] = PlayerPrefs.GetInt("BestScore") % 10;
+        bestScoreDigits[1] = PlayerPrefs.GetInt("BestScore") / 10 % 10;
+        bestScoreDigits[2] = PlayerPrefs.GetInt("BestScore") / 100 % 10;
+        bestScoreDigits[3] = PlayerPrefs.GetInt("BestScore") / 1000 % 10;
+        bestScoreDigits[4] = PlayerPrefs.GetInt("BestScore") / 10000 % 10;
+        int topDigit=0;
+        for(int j = bestScoreDigits.Length-1; j >= 0; j--)
         {
-            if (Bestscore[j] > 0)
+            if (bestScoreDigits[j] > 0)
             {
-                bi = j;
+                topDigit = j;
                 bestScoreText.transform.GetChild(0).gameObject.SetActive(true);
                 
                 bestScoreText.transform.GetChild(0).GetComponent<Image>().sprite
-                = Resources.Load<Sprite>("Score/" + Bestscore[j].ToString());
+                = Resources.Load<Sprite>("Score/" + bestScoreDigits[j].ToString());
 
                 break;
             }
@@ -274,11 +274,11 @@ public class ButtonCanvas : MonoBehaviour
             }
         }
 
-        for (int i = 1; i <=bi; i++)
+        for (int i = 1; i <=topDigit; i++)
         {
             bestScoreText.transform.GetChild(i).gameObject.SetActive(true);
             bestScoreText.transform.GetChild(i).GetComponent<Image>().sprite
-            = Resources.Load<Sprite>("Score/" + Bestscore[bi - i].ToString());
+            = Resources.Load<Sprite>("Score/" + bestScoreDigits[topDigit - i].ToString());
             
         }
         
