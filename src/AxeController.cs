@@ -122,7 +122,7 @@ public class AxeController : MonoBehaviour
                 if (PlayerPrefs.GetInt("Source") == 0)
                 {
                     GameObject go = new GameObject("HitSound");
-                    AudioSource aS = go.AddComponent<AudioSource>().GetComponent<AudioSource>();
+                    AudioSource aS = go.AddComponent<AudioSource>();
                     aS.clip = dangerHitSound[UnityEngine.Random.Range(0, dangerHitSound.Length)];
                     aS.Play();
                     Destroy(aS.gameObject, aS.clip.length);
@@ -138,12 +138,12 @@ public class AxeController : MonoBehaviour
                     gScore.transform.position = other.transform.position + new Vector3(-0.25f, 1f, -1f);
                     if (PlayerPrefs.GetInt("ConTinAtk") >= 10)
                     {
-                        gScore.transform.Find("Time").gameObject.GetComponent<Image>().sprite = Resources.Load<Sprite>("ConTin/" + ((int)(PlayerPrefs.GetInt("ConTinAtk") % 10)).ToString());
+                        gScore.transform.Find("Time").gameObject.GetComponent<Image>().sprite = Resources.Load<Sprite>("ConTin/" + (PlayerPrefs.GetInt("ConTinAtk") % 10).ToString());
                         gScore.transform.Find("Time2").gameObject.GetComponent<Image>().sprite = Resources.Load<Sprite>("ConTin/" + (PlayerPrefs.GetInt("ConTinAtk") / 10 % 10).ToString());
                     }
                     else
                     {
-                        gScore.transform.Find("Time").gameObject.GetComponent<Image>().sprite = Resources.Load<Sprite>("ConTin/" + ((int)(PlayerPrefs.GetInt("ConTinAtk"))).ToString());
+                        gScore.transform.Find("Time").gameObject.GetComponent<Image>().sprite = Resources.Load<Sprite>("ConTin/" + PlayerPrefs.GetInt("ConTinAtk").ToString());
                         gScore.transform.Find("Time2").gameObject.SetActive(false);
                     }
                 }
@@ -160,7 +160,7 @@ public class AxeController : MonoBehaviour
                 if (PlayerPrefs.GetInt("Source") == 0)
                 {
                     GameObject go = new GameObject("HitSound");
-                    AudioSource aS = go.AddComponent<AudioSource>().GetComponent<AudioSource>();
+                    AudioSource aS = go.AddComponent<AudioSource>();
                     aS.clip = targetHitSound[UnityEngine.Random.Range(0, targetHitSound.Length)];
                     aS.Play();
                     Destroy(aS.gameObject, aS.clip.length);
@@ -243,12 +243,12 @@ public class AxeController : MonoBehaviour
                 gScore.transform.position = other.transform.position + new Vector3(-0.25f, 1f, -1f);
                 if (PlayerPrefs.GetInt("ConTinAtk") >= 10)
                 {
-                    gScore.transform.Find("Time").gameObject.GetComponent<Image>().sprite = Resources.Load<Sprite>("ConTin/" + ((int)(PlayerPrefs.GetInt("ConTinAtk") % 10)).ToString());
+                    gScore.transform.Find("Time").gameObject.GetComponent<Image>().sprite = Resources.Load<Sprite>("ConTin/" + (PlayerPrefs.GetInt("ConTinAtk") % 10).ToString());
                     gScore.transform.Find("Time2").gameObject.GetComponent<Image>().sprite = Resources.Load<Sprite>("ConTin/" + (PlayerPrefs.GetInt("ConTinAtk") / 10 % 10).ToString());
                 }
                 else
                 {
-                    gScore.transform.Find("Time").gameObject.GetComponent<Image>().sprite = Resources.Load<Sprite>("ConTin/" + ((int)(PlayerPrefs.GetInt("ConTinAtk"))).ToString());
+                    gScore.transform.Find("Time").gameObject.GetComponent<Image>().sprite = Resources.Load<Sprite>("ConTin/" + PlayerPrefs.GetInt("ConTinAtk").ToString());
                     gScore.transform.Find("Time2").gameObject.SetActive(false);
                 }
             }
@@ -278,7 +278,7 @@ public class AxeController : MonoBehaviour
             if (PlayerPrefs.GetInt("Source") == 0)
             {
                 GameObject go = new GameObject("HitSound");
-                AudioSource aS = go.AddComponent<AudioSource>().GetComponent<AudioSource>();
+                AudioSource aS = go.AddComponent<AudioSource>();
                 aS.clip = targetHitSound[UnityEngine.Random.Range(0, targetHitSound.Length)];
                 aS.Play();
                 Destroy(aS.gameObject, aS.clip.length);
@@ -318,7 +318,7 @@ public class AxeController : MonoBehaviour
                 if (PlayerPrefs.GetInt("Source") == 0)
                 {
                     GameObject go = new GameObject("HitSound");
-                    AudioSource aS = go.AddComponent<AudioSource>().GetComponent<AudioSource>();
+                    AudioSource aS = go.AddComponent<AudioSource>();
                     aS.clip = dangerHitSound[UnityEngine.Random.Range(0, dangerHitSound.Length)];
                     aS.Play();
                     Destroy(aS.gameObject, aS.clip.length);

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// ButtonCanvas treats every status other than SUCCEED as a failed video.
 /// </summary>
-public enum CallBackStatus : int
+public enum CallBackStatus
 {
 	SUCCEED = 0,
 	FAILURE = 1
