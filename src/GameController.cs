@@ -30,13 +30,13 @@ public class GameController : MonoBehaviour
             Vector3 screenPos = Input.mousePosition;
             // For ScreenToWorldPoint, z is the distance from the camera, so the axe spawns 1 unit
             // in front of it.
-            screenPos.z = +1;
+            screenPos.z = 1;
 
-            Vector3 pos2 = Camera.main.ScreenToWorldPoint(screenPos);
+            Vector3 spawnPosition = Camera.main.ScreenToWorldPoint(screenPos);
             // The axe spawns axeOffset below the tapped point.
-            pos2 = new Vector3(pos2.x, pos2.y - axeOffset, pos2.z);
-            AxeController ac = GameObject.Instantiate(axe, pos2, Quaternion.identity).GetComponentInChildren<AxeController>();
-            ac.clickPosition = pos2;
+            spawnPosition = new Vector3(spawnPosition.x, spawnPosition.y - axeOffset, spawnPosition.z);
+            AxeController ac = GameObject.Instantiate(axe, spawnPosition, Quaternion.identity).GetComponentInChildren<AxeController>();
+            ac.clickPosition = spawnPosition;
         }
         
     }
